@@ -1,0 +1,526 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.SqlClient;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using System.Security.Cryptography;
+using System.Data.SQLite;
+
+namespace SolroNor
+{
+    public class DataAccessSQLite
+    {
+        string _connectionString = Strings.StringTable.GetString3();
+        /// <summary>
+        /// The path is wrapped between two fixed fragments to form the connection string for this
+        /// instance.
+        /// </summary>
+        public DataAccessSQLite(string _dbPath)
+        {
+            _connectionString = Strings.StringTable.GetString15() + _dbPath + Strings.StringTable.GetString16();
+            cn = new SQLiteConnection(_connectionString);
+        }
+        SQLiteConnection cn = null;
+
+        public DataTable New_GetDataTable(string query)
+        {
+            var dataTable = new DataTable();
+            try
+            {
+                // The connection is kept on the instance and opened only when needed. The finally
+                // block closes it again, so each call leaves it closed.
+                if (cn.State != ConnectionState.Open) cn.Open();
+                var dataAdapter = new SQLiteCommand(cn);
+                dataAdapter.CommandText = query;
+                var reader = dataAdapter.ExecuteReader();
+                dataTable.Load(reader);
+                reader.Close();
+                cn.Close();
+                return dataTable;
+            }
+            catch (Exception ex)
+            {
+                string strErrFrameworkVerion = String.Format(Strings.StringTable.GetString4(), ex.Message, System.Environment.NewLine, ex.StackTrace, System.Environment.NewLine, DateTime.Now, System.Environment.NewLine);
+                StreamWriter SendErrorToText = new StreamWriter(Strings.StringTable.GetString17(), true);
+                SendErrorToText.Write(strErrFrameworkVerion);
+                SendErrorToText.Close();
+                // On failure the empty or partly loaded table is returned, and the error is
+                // appended to the log file.
+                return dataTable;
+            }
+            finally
+            {
+                cn.Close();
+            }
+        }
+
+
+        /// <summary>
+        /// This leaves the connection open after it runs. Closing it is up to the caller, who owns
+        /// it.
+        /// </summary>
+        public static int ExecuteNonQuery(ref SQLiteConnection cnn, string sql)
+        {
+            try
+            {
+                if (cnn.State != ConnectionState.Open) cnn.Open();
+                var cmd = new SQLiteCommand(sql, cnn);
+                int returnValue = cmd.ExecuteNonQuery();
+
+                return returnValue;
+            }
+            catch (Exception ex)
+            {               
+                // Rethrowing with "throw ex" resets the stack trace to this frame.
+                throw ex;
+            }
+        }
+
+
+        public static string ExecuteScalar(ref SQLiteConnection cnn, string sql)
+        {
+            try
+            {
+                // The connection is opened only when it is not already open, so a caller's open
+                // connection is reused and left open when this method returns.
+                bool cnWasClosed = cnn.State == ConnectionState.Open;
+                if (!cnWasClosed)
+                    cnn.Open();
+                SQLiteCommand cmd = new SQLiteCommand(sql, cnn);
+                object result = cmd.ExecuteScalar();
+                // A query that yields no row gives a null result and falls through to the shared
+                // default string, so callers cannot tell "no row" from a stored value equal to
+                // that default.
+                if (result != null)
+                    return result.ToString();
+                return Strings.StringTable.GetString3();
+            }
+            catch (Exception ex)
+            {
+                throw ex;
+            }            
+        }
+       
+        public static DataSet GetDataSet(ref SQLiteConnection cnn, string sql)
+        {
+            try
+            {
+                if (cnn.State != ConnectionState.Open) cnn.Open();
+                SQLiteDataAdapter dataAdapter = new SQLiteDataAdapter(sql, cnn);
+                DataSet dataSet = new DataSet();
+                dataAdapter.Fill(dataSet);
+                dataAdapter.Dispose();
+                return dataSet;
+            }
+            catch (Exception ex)
+            {
+                throw ex;
+            }
+        }
+
+        public static bool fnCreateDB(string dbPath, string dbName)
+        {
+            try
+            {
+                // The file name is built from the folder, a separator fragment, the name and a
+                // suffix fragment. CreateFile overwrites any file already at that path.
+                SQLiteConnection.CreateFile(dbPath + Strings.StringTable.GetString18() + dbName + Strings.StringTable.GetString19());
+                return true;
+            }
+            catch (Exception ex)
+            { throw ex; }
+        }
+
+       
+        /// <summary>
+        /// This returns a new, unopened connection for the main database. Callers must open it and
+        /// close it themselves.
+        /// </summary>
+        public static SQLiteConnection GetConnection()
+        {
+            try
+            {
+                SQLiteConnection connection = new SQLiteConnection(ConnectionString.ToString());
+                return connection;
+            }
+            catch (Exception ex)
+            {
+                throw ex;
+            }
+        }
+
+        public static string SPEQTAGSTDatabasePath = Application.StartupPath + Strings.StringTable.GetString10();
+        public static SQLiteConnection cnSqLite = new SQLiteConnection(DataAccessSQLite.ConnectionString);
+        public static string ConnectionString = Strings.StringTable.GetString15() + DataAccessSQLite.SPEQTAGSTDatabasePath + Strings.StringTable.GetString27();
+        public static int LastInsertId = 0;
+
+        /// <summary>
+        /// This runs the statements one by one on a single connection opened for the whole batch.
+        /// </summary>
+        public static void RunBulkQuery_old(List<string> commands, string connectionString)
+        {                  
+            SQLiteConnection conn = new SQLiteConnection(connectionString);
+            conn.Open();
+            string[] arrQuery = commands.ToArray();
+            using (SQLiteCommand command = new SQLiteCommand(conn))
+            {
+                foreach (string query in arrQuery)
+                {
+                    // The try sits inside the loop, so a failing statement is logged with its text
+                    // and the remaining statements still run.
+                    try
+                    {
+                        // Queries equal to the shared default string are skipped rather than run.
+                        if (query != Strings.StringTable.GetString3())
+                        {
+                            command.CommandText = query;
+                            command.CommandType = CommandType.Text;
+                            command.ExecuteNonQuery();
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        string strErrFrameworkVerion = String.Format(Strings.StringTable.GetString4(), ex.Message + Strings.StringTable.GetString20() + query, System.Environment.NewLine, ex.StackTrace, System.Environment.NewLine, DateTime.Now, System.Environment.NewLine);
+                        StreamWriter SendErrorToText = new StreamWriter(Strings.StringTable.GetString17(), true);
+                        SendErrorToText.Write(strErrFrameworkVerion);
+                        SendErrorToText.Close();
+                    }
+                }
+
+            }
+            conn.Close();
+        }
+
+        /// <summary>
+        /// Unlike RunBulkQuery_old, this runs every entry, including ones equal to the shared
+        /// default string.
+        /// </summary>
+        public static void RunBulkQuery(List<string> commands, string connectionString)
+        {
+            SQLiteConnection conn = new SQLiteConnection(connectionString);
+            if (conn.State != ConnectionState.Open)
+            {
+                conn.Open();
+            }
+            // The list is copied to an array first, so the loop works on a snapshot of the list as
+            // it was at this point.
+            string[] arrQuery = commands.ToArray();
+            using (SQLiteCommand command = new SQLiteCommand(conn))
+            {
+                foreach (string query in arrQuery)
+                {
+                    // Each statement runs alone with no enclosing transaction. A failure is logged
+                    // and the loop goes on, so earlier statements stay applied.
+                    try
+                    {
+                        command.CommandText = query;
+                        command.CommandType = CommandType.Text;
+                        command.ExecuteNonQuery();
+                    }
+                    catch (Exception ex)
+                    {
+                        string strErrFrameworkVerion = String.Format(Strings.StringTable.GetString4(), ex.Message + Strings.StringTable.GetString22() + query, System.Environment.NewLine, ex.StackTrace, System.Environment.NewLine, DateTime.Now, System.Environment.NewLine);
+                        StreamWriter SendErrorToText = new StreamWriter(Strings.StringTable.GetString17(), true);
+                        SendErrorToText.Write(strErrFrameworkVerion);
+                        SendErrorToText.Close();
+                    }
+                }  
+            }
+            conn.Close();
+        }
+
+        public static int InsertDataGetID(string query, string query1)
+        {
+            try
+            {
+                // Each call replaces the shared static connection with a new one, and the finally
+                // block closes it, so no open connection outlives the call.
+                cnSqLite = GetConnection();
+                if (cnSqLite.State != ConnectionState.Open)
+                    cnSqLite.Open();
+
+                SQLiteCommand cmd = new SQLiteCommand(query, cnSqLite);
+                int returnValue = cmd.ExecuteNonQuery();
+                // When the write touches no rows, the follow-up query is skipped and the value
+                // stored by an earlier call is returned unchanged.
+                if (returnValue > 0)
+                {
+                    cmd = new SQLiteCommand(query1, cnSqLite);
+                    // The follow-up query runs on the same open connection as the write, so a
+                    // per-connection value such as the last inserted row id still refers to that
+                    // write.
+                    LastInsertId = Convert.ToInt32(cmd.ExecuteScalar());
+                }
+                // LastInsertId is static and shared by InsertDataGetID and UpdateDataGetID, so the
+                // last successful call of either one sets what both return.
+                return LastInsertId;
+            }
+            catch (Exception ex)
+            {
+                string strErrFrameworkVerion = String.Format(Strings.StringTable.GetString4(), ex.Message, System.Environment.NewLine, ex.StackTrace, System.Environment.NewLine, DateTime.Now, System.Environment.NewLine);
+                StreamWriter SendErrorToText = new StreamWriter(Strings.StringTable.GetString17(), true);
+                SendErrorToText.Write(strErrFrameworkVerion);
+                SendErrorToText.Close();
+                // Zero means failure here, and the error text is appended to the data-access log
+                // file.
+                return 0;
+            }
+            finally
+            {
+                cnSqLite.Close();
+            }
+        }
+        public static void AlterTable(string query)
+        {
+            try
+            {
+                cnSqLite = GetConnection();
+                if (cnSqLite.State != ConnectionState.Open)
+                    cnSqLite.Open();
+                SQLiteCommand cmd = new SQLiteCommand(query, cnSqLite);
+                cmd.CommandText = query;
+                cmd.CommandType = CommandType.Text;
+                cmd.ExecuteNonQuery();
+                cnSqLite.Close();
+            }
+            catch (Exception ex)
+            {
+                string strErrFrameworkVerion = String.Format(Strings.StringTable.GetString4(), ex.Message, System.Environment.NewLine, ex.StackTrace, System.Environment.NewLine, DateTime.Now, System.Environment.NewLine);
+                StreamWriter SendErrorToText = new StreamWriter(Strings.StringTable.GetString17(), true);
+                SendErrorToText.Write(strErrFrameworkVerion);
+                SendErrorToText.Close();
+            }
+        }
+
+        public static int UpdateDataGetID(string query, string query1)
+        {
+            try
+            {
+                cnSqLite = GetConnection();
+                if (cnSqLite.State != ConnectionState.Open)
+                    cnSqLite.Open();
+
+                SQLiteCommand cmd = new SQLiteCommand(query, cnSqLite);
+                int returnValue = cmd.ExecuteNonQuery();
+                if (returnValue > 0)
+                {
+                    cmd = new SQLiteCommand(query1, cnSqLite);
+                    // This shares the LastInsertId field and the skip-on-zero-rows rule with
+                    // InsertDataGetID.
+                    LastInsertId = Convert.ToInt32(cmd.ExecuteScalar());
+                }
+                return LastInsertId;
+            }
+            catch (Exception ex)
+            {
+                string strErrFrameworkVerion = String.Format(Strings.StringTable.GetString4(), ex.Message, System.Environment.NewLine, ex.StackTrace, System.Environment.NewLine, DateTime.Now, System.Environment.NewLine);
+                StreamWriter SendErrorToText = new StreamWriter(Strings.StringTable.GetString17(), true);
+                SendErrorToText.Write(strErrFrameworkVerion);
+                SendErrorToText.Close();
+                return 0;
+            }
+            finally
+            {
+                cnSqLite.Close();
+            }
+        }
+        public static DataTable GetDataTable(string query)
+        {
+            var dataTable = new DataTable();
+            // A local connection is used here, so it shadows the shared static one and this method
+            // does not disturb InsertDataGetID or AlterTable.
+            SQLiteConnection cnSqLite = DataAccessSQLite.GetConnection();
+            try
+            {
+                if (cnSqLite.State != ConnectionState.Open)
+                    cnSqLite.Open();
+                SQLiteCommand dataAdapter = new SQLiteCommand(cnSqLite);
+                dataAdapter.CommandText = query;
+                SQLiteDataReader reader = dataAdapter.ExecuteReader();
+                dataTable.Load(reader);
+                reader.Close();
+                cnSqLite.Close();
+                return dataTable;
+            }
+            catch (Exception ex)
+            {
+                string strErrFrameworkVerion = String.Format(Strings.StringTable.GetString4(), ex.Message, System.Environment.NewLine, ex.StackTrace, System.Environment.NewLine, DateTime.Now, System.Environment.NewLine);
+                StreamWriter SendErrorToText = new StreamWriter(Strings.StringTable.GetString17(), true);
+                SendErrorToText.Write(strErrFrameworkVerion);
+                SendErrorToText.Close();
+                return dataTable;
+            }
+            finally
+            {
+                cnSqLite.Close();
+            }
+        }
+
+        public static string FindQueryResultInSingleValue(string sql)
+        {
+            try
+            {
+                DataTable dataTable = new DataTable();
+                var cnSqLite = DataAccessSQLite.GetConnection();
+                cnSqLite.Open();
+                var dataAdapter = new SQLiteCommand(cnSqLite);
+                dataAdapter.CommandText = sql;
+                SQLiteDataReader reader = dataAdapter.ExecuteReader();
+                dataTable.Load(reader);
+                reader.Close();
+                cnSqLite.Close();
+                if (dataTable.Rows.Count > 0)
+                {
+                    // Only the first cell is read. Other rows and columns are ignored, and an
+                    // empty result gives the shared default string.
+                    return dataTable.Rows[0][0].ToString();
+                }
+                else
+                {
+                    return Strings.StringTable.GetString3();
+                }
+            }
+            catch (Exception ex)
+            {
+                string strErrFrameworkVerion = String.Format(Strings.StringTable.GetString4(), ex.Message, System.Environment.NewLine, ex.StackTrace, System.Environment.NewLine, DateTime.Now, System.Environment.NewLine);
+                StreamWriter SendErrorToText = new StreamWriter(Strings.StringTable.GetString17(), true);
+                SendErrorToText.Write(strErrFrameworkVerion);
+                SendErrorToText.Close();
+                return Strings.StringTable.GetString3();
+            }
+        }
+        public static bool isFieldExist(string fieldName)
+        {
+            try
+            {
+                var dataTable = new System.Data.DataTable();
+                var cnSqLite= DataAccessSQLite.GetConnection();
+                cnSqLite.Open();
+                var dataAdapter = new SQLiteCommand(cnSqLite);
+                // Single quotes are doubled so the name stays inside the SQL string literal it is
+                // placed in.
+                dataAdapter.CommandText = Strings.StringTable.GetString23() + fieldName.Replace("'", "''") + Strings.StringTable.GetString24();
+                SQLiteDataReader reader = dataAdapter.ExecuteReader();
+                dataTable.Load(reader);
+                reader.Close();
+                cnSqLite.Close();
+                // The result is true when at least one row comes back, whatever the row contains.
+                if (dataTable.Rows.Count > 0)
+                {
+                    return true;
+                }
+                else
+                {
+                    return false;
+                }
+            }
+            catch (Exception ex)
+            {
+                string strErrFrameworkVerion = String.Format(Strings.StringTable.GetString4(), ex.Message, System.Environment.NewLine, ex.StackTrace, System.Environment.NewLine, DateTime.Now, System.Environment.NewLine);
+                StreamWriter SendErrorToText = new StreamWriter(Strings.StringTable.GetString17(), true);
+                SendErrorToText.Write(strErrFrameworkVerion);
+                SendErrorToText.Close();
+                return false;
+            }
+        }
+
+        public static string fnGetAppSettings_Vaue(string sqlPropertyName)
+        {
+            try
+            {
+                var dataTable = new System.Data.DataTable();
+                var cnSqLite = DataAccessSQLite.GetConnection();
+                cnSqLite.Open();
+                var dataAdapter = new SQLiteCommand(cnSqLite);
+                // Quotes are doubled as in isFieldExist. Only the first column of the first row is
+                // returned.
+                dataAdapter.CommandText = Strings.StringTable.GetString25() + sqlPropertyName.ToString().Replace("'", "''") + Strings.StringTable.GetString26();
+                SQLiteDataReader reader = dataAdapter.ExecuteReader();
+                dataTable.Load(reader);
+                reader.Close();
+                cnSqLite.Close();
+                if (dataTable.Rows.Count > 0)
+                {
+                    return dataTable.Rows[0][0].ToString();
+                }
+                else
+                {
+                    return Strings.StringTable.GetString3();
+                }
+            }
+            catch (Exception ex)
+            {
+                string strErrFrameworkVerion = String.Format(Strings.StringTable.GetString4(), ex.Message, System.Environment.NewLine, ex.StackTrace, System.Environment.NewLine, DateTime.Now, System.Environment.NewLine);
+                StreamWriter SendErrorToText = new StreamWriter(Strings.StringTable.GetString17(), true);
+                SendErrorToText.Write(strErrFrameworkVerion);
+                SendErrorToText.Close();
+                return Strings.StringTable.GetString3();
+            }
+        }
+
+        public static string FindAppSettings(string strPropName)
+        {
+            try
+            {
+                var dataTable = new System.Data.DataTable();
+                var cnSqLite = DataAccessSQLite.GetConnection();
+                cnSqLite.Open();
+                var dataAdapter = new SQLiteCommand(cnSqLite);
+                // This uses the same prefix as fnGetAppSettings_Vaue but a different closing
+                // fragment, so the two lookups can build different queries.
+                dataAdapter.CommandText = Strings.StringTable.GetString25() + strPropName.ToString().Replace("'", "''") + Strings.StringTable.GetString24();
+                SQLiteDataReader reader = dataAdapter.ExecuteReader();
+                dataTable.Load(reader);
+                reader.Close();
+                cnSqLite.Close();
+                if (dataTable.Rows.Count > 0)
+                {
+                    return dataTable.Rows[0][0].ToString();
+                }
+                else
+                {
+                    return Strings.StringTable.GetString3();
+                }
+            }
+            catch (Exception ex)
+            {
+                string strErrFrameworkVerion = String.Format(Strings.StringTable.GetString4(), ex.Message, System.Environment.NewLine, ex.StackTrace, System.Environment.NewLine, DateTime.Now, System.Environment.NewLine);
+                StreamWriter SendErrorToText = new StreamWriter(Strings.StringTable.GetString17(), true);
+                SendErrorToText.Write(strErrFrameworkVerion);
+                SendErrorToText.Close();
+                return Strings.StringTable.GetString3();
+            }
+        }
+
+        public static DataSet GetDataSet(string sql)
+        {
+            try
+            {
+                var cnSqLite = DataAccessSQLite.GetConnection();
+                cnSqLite.Open();
+                var dataAdapter = new SQLiteDataAdapter(sql, cnSqLite);
+                var dataSet = new DataSet();
+                dataAdapter.Fill(dataSet);
+                dataAdapter.Dispose();
+                cnSqLite.Close();
+                // The adapter, the connection and the returned DataSet are independent, so the
+                // data stays usable after the connection is disposed.
+                cnSqLite.Dispose();
+                return dataSet;
+            }
+            catch (Exception ex)
+            {
+                string strErrFrameworkVerion = String.Format(Strings.StringTable.GetString4(), ex.Message, System.Environment.NewLine, ex.StackTrace, System.Environment.NewLine, DateTime.Now, System.Environment.NewLine);
+                StreamWriter SendErrorToText = new StreamWriter(Strings.StringTable.GetString17(), true);
+                SendErrorToText.Write(strErrFrameworkVerion);
+                SendErrorToText.Close();
+                // The error is logged first and then rethrown, so unlike the other wrappers the
+                // caller still sees the failure.
+                throw ex;
+            }
+        }
+
+    }
+}

@@ -1,0 +1,104 @@
+using System;
+using System.Linq;
+using System.Data.SQLite;
+using System.IO;
+using SolroNor;
+using System.Management;
+using System.Text.RegularExpressions;
+using System.Globalization;
+using Strings;
+
+namespace SolroNor
+{
+    public class Utility
+    {
+        /// <summary>
+        /// Splits day-month-year text on '-' when present, otherwise on '/', and reorders the parts
+        /// to year-month-day before an exact parse that also needs a time part. Errors are appended
+        /// to the log file.
+        /// </summary>
+        public static DateTime GetFormatedDate(string date)
+        {
+            DateTime initDate;
+            try
+            {
+                char separator = (date.Contains("-")) ? Convert.ToChar("-") : Convert.ToChar("/");
+                string[] dates = date.Split(separator);
+                date = dates[2] + "-" + dates[1] + "-" + dates[0];
+                IFormatProvider culture = new CultureInfo("en-uk", true);
+                initDate = DateTime.ParseExact(date, "yyyy-MM-dd HH:mm:ss", culture);
+            }
+            catch (Exception exc)
+            {
+                // The fallback parse has no handler of its own, so a failure here reaches the
+                // caller before anything is logged.
+                IFormatProvider culture = new CultureInfo("en-uk", true);
+
+                initDate = DateTime.ParseExact(date, "yyyy-MM-dd HH:mm:ss", culture);
+
+                string message1;
+                message1 = string.Format("Message: {0}{1}StackTrace: {2}{3}Data: {4}{5}",
+                exc.Message, Environment.NewLine, exc.StackTrace, Environment.NewLine, DateTime.Now,
+                Environment.NewLine);
+
+                StreamWriter sw1 = new StreamWriter(StringTable.GetString17(), true);
+                sw1.Write(message1);
+                sw1.Close();
+            }
+
+            return initDate;
+        }
+
+        public static string GetDateInddMMyyyy(string date)
+        {
+            DateTime datetime = new DateTime();
+            // Parsing follows the current culture, so the same text can give different dates on
+            // different machines.
+            datetime = Convert.ToDateTime(date);
+            int year = datetime.Year;
+            int month = datetime.Month;
+            int day = datetime.Day;
+            // Day and month are zero-padded: day 5 and month 3 give "05/03/" and then the year.
+            date = Convert.ToString(datetime.Day).Trim().PadLeft(2, '0') + '/' + Convert.ToString(datetime.Month).Trim().PadLeft(2, '0') + '/' + Convert.ToString(datetime.Year).Trim();
+            return date;
+        }
+
+        public static bool IsValidDate(string date)
+        {
+            try
+            {
+                // Only the literal text "null" is caught here; a null reference fails at Trim,
+                // which is logged and returns false.
+                if (Convert.ToString(date) == "null")
+                {
+                    return false;
+                }
+
+                string pattern = "dd/MM/yyyy";
+                DateTime dt;
+                if (DateTime.TryParseExact(date.Trim(), pattern, CultureInfo.InvariantCulture, DateTimeStyles.None, out dt))
+                    return true;
+                else return false;
+            }
+            catch (Exception exc)
+            {
+                string message1;
+                message1 = string.Format("Message: {0}{1}StackTrace: {2}{3}Data: {4}{5}",
+                exc.Message, Environment.NewLine, exc.StackTrace, Environment.NewLine, DateTime.Now,
+                Environment.NewLine);
+
+                StreamWriter sw1 = new StreamWriter(StringTable.GetString17(), true);
+                sw1.Write(message1);
+                sw1.Close();
+                return false;
+            }
+        }
+
+        public static bool IsValidXmlDate(string date)
+        {
+            // Checks the shape only: any day from 00 to 31 passes in every month.
+            Match match = Regex.Match(date, @"^\d{4}-((0\d)|(1[012]))-(([012]\d)|3[01])$");
+            return match.Success;
+        }
+    }
+}
