@@ -851,7 +851,7 @@ namespace SolroNor
                     var reader = new JsonTextReader(stringReader);
                     var _vJsonObject = _JsonSerializer.Deserialize(reader);
                     reader.Close();
-                    AvailabaleUpdate _AvailabaleUpdate = JsonConvert.DeserializeObject<AvailabaleUpdate>(_vJsonObject.ToString());
+                    SolroNor.AvailabaleUpdate _AvailabaleUpdate = JsonConvert.DeserializeObject<SolroNor.AvailabaleUpdate>(_vJsonObject.ToString());
                     if (_AvailabaleUpdate != null && _AvailabaleUpdate.SoftwareVersion != null && _AvailabaleUpdate.SoftwareVersion.Trim() != StringTable.GetString3())
                     {
                         isAvailable = true;
