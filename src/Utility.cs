@@ -14,8 +14,9 @@ namespace SolroNor
     {
         /// <summary>
         /// Splits day-month-year text on '-' when present, otherwise on '/', and reorders the parts
-        /// to year-month-day before an exact parse that also needs a time part. Errors are appended
-        /// to the log file.
+        /// to year-month-day before an exact parse that also needs a time part: the year is the
+        /// first four characters of the last part, and the time after it moves behind the day.
+        /// Text that does not fit is parsed as given. Errors are appended to the log file.
         /// </summary>
         public static DateTime GetFormatedDate(string date)
         {
@@ -24,9 +25,9 @@ namespace SolroNor
             {
                 char separator = (date.Contains("-")) ? Convert.ToChar("-") : Convert.ToChar("/");
                 string[] dates = date.Split(separator);
-                date = dates[2] + "-" + dates[1] + "-" + dates[0];
+                string reorderedDate = dates[2].Substring(0, 4) + "-" + dates[1] + "-" + dates[0] + dates[2].Substring(4);
                 IFormatProvider culture = new CultureInfo("en-uk", true);
-                initDate = DateTime.ParseExact(date, "yyyy-MM-dd HH:mm:ss", culture);
+                initDate = DateTime.ParseExact(reorderedDate, "yyyy-MM-dd HH:mm:ss", culture);
             }
             catch (Exception exc)
             {
