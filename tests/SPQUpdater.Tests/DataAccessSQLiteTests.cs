@@ -1,0 +1,46 @@
+using System.Collections.Generic;
+using System.Data.SQLite;
+using System.IO;
+using Strings;
+using Xunit;
+
+namespace SolroNor.Tests
+{
+    public class DataAccessSQLiteTests
+    {
+        static string NewDatabase()
+        {
+            return "Data Source=" + Path.Combine(TempFolder.Create(), "company.db");
+        }
+
+        [Fact]
+        public void StatementsRunOnTheCallersConnection()
+        {
+            SQLiteConnection connection = new SQLiteConnection(NewDatabase());
+            DataAccessSQLite.ExecuteNonQuery(ref connection, "CREATE TABLE settings (name TEXT, value TEXT)");
+            Assert.Equal(2, DataAccessSQLite.ExecuteNonQuery(ref connection, "INSERT INTO settings VALUES ('branch', 'north'), ('version', '3')"));
+
+            Assert.Equal("north", DataAccessSQLite.ExecuteScalar(ref connection, "SELECT value FROM settings WHERE name = 'branch'"));
+            Assert.Equal(StringTable.GetString3(), DataAccessSQLite.ExecuteScalar(ref connection, "SELECT value FROM settings WHERE name = 'none'"));
+            Assert.Equal(2, DataAccessSQLite.GetDataSet(ref connection, "SELECT * FROM settings").Tables[0].Rows.Count);
+            connection.Close();
+        }
+
+        [Fact]
+        public void RunBulkQueryGoesOnPastAFailingStatement()
+        {
+            string connectionString = NewDatabase();
+            DataAccessSQLite.RunBulkQuery(new List<string>
+            {
+                "CREATE TABLE branch (id INTEGER)",
+                "INSERT INTO branch VALUES (1)",
+                "INSERT INTO missing VALUES (2)",
+                "INSERT INTO branch VALUES (3)"
+            }, connectionString);
+
+            SQLiteConnection connection = new SQLiteConnection(connectionString);
+            Assert.Equal("4", DataAccessSQLite.ExecuteScalar(ref connection, "SELECT SUM(id) FROM branch"));
+            connection.Close();
+        }
+    }
+}
