@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 
@@ -18,10 +17,7 @@ namespace SolroNor.Tests
 
         public FtpServer(string folder)
         {
-            var free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            int port = ((IPEndPoint)free.LocalEndpoint).Port;
-            free.Stop();
+            int port = LoopbackPort.Free();
             Directory.CreateDirectory("/var/run/vsftpd/empty");
             string config = Path.Combine(TempFolder.Create(), "vsftpd.conf");
             File.WriteAllText(config, string.Join("\n", "listen=YES", "listen_address=127.0.0.1", "listen_port=" + port,

@@ -1,5 +1,4 @@
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 using Xunit;
@@ -11,10 +10,7 @@ namespace SolroNor.Tests
         [Fact]
         public void GetApiReturnsTheBodyOfAnAnswerAndOfAnError()
         {
-            var port = new TcpListener(IPAddress.Loopback, 0);
-            port.Start();
-            string prefix = "http://127.0.0.1:" + ((IPEndPoint)port.LocalEndpoint).Port + "/";
-            port.Stop();
+            string prefix = "http://127.0.0.1:" + LoopbackPort.Free() + "/";
             using (var listener = new HttpListener())
             {
                 listener.Prefixes.Add(prefix);
