@@ -152,9 +152,13 @@ namespace SolroNor
         }
 
         public static string SPEQTAGSTDatabasePath = Application.StartupPath + Strings.StringTable.GetString10();
-        public static SQLiteConnection cnSqLite = new SQLiteConnection(DataAccessSQLite.ConnectionString);
         public static string ConnectionString = Strings.StringTable.GetString15() + DataAccessSQLite.SPEQTAGSTDatabasePath + Strings.StringTable.GetString27();
+        public static SQLiteConnection cnSqLite = new SQLiteConnection(DataAccessSQLite.ConnectionString);
         public static int LastInsertId = 0;
+        /// <summary>
+        /// Taken around writes to the log file that the branch update threads share.
+        /// </summary>
+        public static readonly object LogFileLock = new object();
 
         /// <summary>
         /// This runs the statements one by one on a single connection opened for the whole batch.
@@ -222,9 +226,12 @@ namespace SolroNor
                     catch (Exception ex)
                     {
                         string strErrFrameworkVerion = String.Format(Strings.StringTable.GetString4(), ex.Message + Strings.StringTable.GetString22() + query, System.Environment.NewLine, ex.StackTrace, System.Environment.NewLine, DateTime.Now, System.Environment.NewLine);
-                        StreamWriter SendErrorToText = new StreamWriter(Strings.StringTable.GetString17(), true);
-                        SendErrorToText.Write(strErrFrameworkVerion);
-                        SendErrorToText.Close();
+                        lock (LogFileLock)
+                        {
+                            StreamWriter SendErrorToText = new StreamWriter(Strings.StringTable.GetString17(), true);
+                            SendErrorToText.Write(strErrFrameworkVerion);
+                            SendErrorToText.Close();
+                        }
                     }
                 }  
             }
@@ -243,8 +250,8 @@ namespace SolroNor
 
                 SQLiteCommand cmd = new SQLiteCommand(query, cnSqLite);
                 int returnValue = cmd.ExecuteNonQuery();
-                // When the write touches no rows, the follow-up query is skipped and the value
-                // stored by an earlier call is returned unchanged.
+                // When the write touches no rows, the follow-up query is skipped and zero is
+                // returned.
                 if (returnValue > 0)
                 {
                     cmd = new SQLiteCommand(query1, cnSqLite);
@@ -253,9 +260,9 @@ namespace SolroNor
                     // write.
                     LastInsertId = Convert.ToInt32(cmd.ExecuteScalar());
                 }
-                // LastInsertId is static and shared by InsertDataGetID and UpdateDataGetID, so the
-                // last successful call of either one sets what both return.
-                return LastInsertId;
+                // LastInsertId is static and shared by InsertDataGetID and UpdateDataGetID; it is
+                // returned only when this write touched a row.
+                return returnValue > 0 ? LastInsertId : 0;
             }
             catch (Exception ex)
             {
@@ -292,6 +299,10 @@ namespace SolroNor
                 SendErrorToText.Write(strErrFrameworkVerion);
                 SendErrorToText.Close();
             }
+            finally
+            {
+                cnSqLite.Close();
+            }
         }
 
         public static int UpdateDataGetID(string query, string query1)
@@ -311,7 +322,7 @@ namespace SolroNor
                     // InsertDataGetID.
                     LastInsertId = Convert.ToInt32(cmd.ExecuteScalar());
                 }
-                return LastInsertId;
+                return returnValue > 0 ? LastInsertId : 0;
             }
             catch (Exception ex)
             {
@@ -360,10 +371,10 @@ namespace SolroNor
 
         public static string FindQueryResultInSingleValue(string sql)
         {
+            var cnSqLite = DataAccessSQLite.GetConnection();
             try
             {
                 DataTable dataTable = new DataTable();
-                var cnSqLite = DataAccessSQLite.GetConnection();
                 cnSqLite.Open();
                 var dataAdapter = new SQLiteCommand(cnSqLite);
                 dataAdapter.CommandText = sql;
@@ -390,13 +401,17 @@ namespace SolroNor
                 SendErrorToText.Close();
                 return Strings.StringTable.GetString3();
             }
+            finally
+            {
+                cnSqLite.Close();
+            }
         }
         public static bool isFieldExist(string fieldName)
         {
+            var cnSqLite = DataAccessSQLite.GetConnection();
             try
             {
                 var dataTable = new System.Data.DataTable();
-                var cnSqLite= DataAccessSQLite.GetConnection();
                 cnSqLite.Open();
                 var dataAdapter = new SQLiteCommand(cnSqLite);
                 // Single quotes are doubled so the name stays inside the SQL string literal it is
@@ -424,14 +439,18 @@ namespace SolroNor
                 SendErrorToText.Close();
                 return false;
             }
+            finally
+            {
+                cnSqLite.Close();
+            }
         }
 
         public static string fnGetAppSettings_Vaue(string sqlPropertyName)
         {
+            var cnSqLite = DataAccessSQLite.GetConnection();
             try
             {
                 var dataTable = new System.Data.DataTable();
-                var cnSqLite = DataAccessSQLite.GetConnection();
                 cnSqLite.Open();
                 var dataAdapter = new SQLiteCommand(cnSqLite);
                 // Quotes are doubled as in isFieldExist. Only the first column of the first row is
@@ -458,14 +477,18 @@ namespace SolroNor
                 SendErrorToText.Close();
                 return Strings.StringTable.GetString3();
             }
+            finally
+            {
+                cnSqLite.Close();
+            }
         }
 
         public static string FindAppSettings(string strPropName)
         {
+            var cnSqLite = DataAccessSQLite.GetConnection();
             try
             {
                 var dataTable = new System.Data.DataTable();
-                var cnSqLite = DataAccessSQLite.GetConnection();
                 cnSqLite.Open();
                 var dataAdapter = new SQLiteCommand(cnSqLite);
                 // This uses the same prefix as fnGetAppSettings_Vaue but a different closing
@@ -492,15 +515,19 @@ namespace SolroNor
                 SendErrorToText.Close();
                 return Strings.StringTable.GetString3();
             }
+            finally
+            {
+                cnSqLite.Close();
+            }
         }
 
         public static DataSet GetDataSet(string sql)
         {
+            var cnSqLite = DataAccessSQLite.GetConnection();
+            var dataAdapter = new SQLiteDataAdapter(sql, cnSqLite);
             try
             {
-                var cnSqLite = DataAccessSQLite.GetConnection();
                 cnSqLite.Open();
-                var dataAdapter = new SQLiteDataAdapter(sql, cnSqLite);
                 var dataSet = new DataSet();
                 dataAdapter.Fill(dataSet);
                 dataAdapter.Dispose();
@@ -519,6 +546,11 @@ namespace SolroNor
                 // The error is logged first and then rethrown, so unlike the other wrappers the
                 // caller still sees the failure.
                 throw ex;
+            }
+            finally
+            {
+                dataAdapter.Dispose();
+                cnSqLite.Dispose();
             }
         }
 

@@ -31,13 +31,18 @@ namespace SolroNor
             int bufferSize = 2048;
             int readCount;
             byte[] buffers = new byte[bufferSize];
-            while ((readCount = stream.Read(buffers, 0, bufferSize)) > 0)
+            try
             {
-                buffer.Write(buffers, 0, readCount);
+                while ((readCount = stream.Read(buffers, 0, bufferSize)) > 0)
+                {
+                    buffer.Write(buffers, 0, readCount);
+                }
             }
-
-            stream.Close();
-            ftpWebResponse.Close();
+            finally
+            {
+                stream.Close();
+                ftpWebResponse.Close();
+            }
 
             return buffer;
         }
@@ -61,21 +66,27 @@ namespace SolroNor
 
             string line = string.Empty;
             string[] fileArr = null;
-            while ((line = reader.ReadLine()) != null)
+            try
             {
-                line = Regex.Replace(line, @" {1,}", " ");
-                fileArr = line.Split(new string[] { " " }, StringSplitOptions.RemoveEmptyEntries);
-                try
+                while ((line = reader.ReadLine()) != null)
                 {
-                    result.Add(fileArr[8] + ">" + fileArr[4]);
-                }
-                catch (Exception e)
-                {
-                    result.Add(fileArr[fileArr.Length - 1] + ">0");
+                    line = Regex.Replace(line, @" {1,}", " ");
+                    fileArr = line.Split(new string[] { " " }, 9, StringSplitOptions.RemoveEmptyEntries);
+                    try
+                    {
+                        result.Add(fileArr[8] + ">" + fileArr[4]);
+                    }
+                    catch (Exception e)
+                    {
+                        result.Add(fileArr[fileArr.Length - 1] + ">0");
+                    }
                 }
             }
-            reader.Close();
-            response.Close();
+            finally
+            {
+                reader.Close();
+                response.Close();
+            }
             return result.ToArray();
         }
 
@@ -331,14 +342,14 @@ namespace SolroNor
         }
 
         /// <summary>
-        /// Set a directory for full control permissions of the new visit objects:Everyone
+        /// Gives the user running the updater full control of a directory
         /// </summary>
         /// <param name="InDir"></param>
         private bool FullPermission(string InDir)
         {
             DirectoryInfo di = new DirectoryInfo(InDir);
             DirectorySecurity studentfolderfoldersec = di.GetAccessControl();
-            studentfolderfoldersec.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), FileSystemRights.FullControl, InheritanceFlags.ContainerInherit | InheritanceFlags.ObjectInherit, PropagationFlags.NoPropagateInherit, AccessControlType.Allow));
+            studentfolderfoldersec.AddAccessRule(new FileSystemAccessRule(WindowsIdentity.GetCurrent().User, FileSystemRights.FullControl, InheritanceFlags.ContainerInherit | InheritanceFlags.ObjectInherit, PropagationFlags.NoPropagateInherit, AccessControlType.Allow));
             di.SetAccessControl(studentfolderfoldersec);
             return true;
         }

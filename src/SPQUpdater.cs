@@ -260,6 +260,7 @@ namespace SolroNor
                         strLock = string.Format(StringTable.GetString86(), CommonAccess.SPEQTAGSTApp_Path);
                         Process.Start(strLock);
                         Close();
+                        return;
                     }
                 }
 
@@ -355,6 +356,7 @@ namespace SolroNor
                         strLock = string.Format(StringTable.GetString86(), CommonAccess.SPEQTAGSTApp_Path);
                         Process.Start(strLock);
                         Close();
+                        return;
                     }
                 }
                 #endregion
@@ -422,9 +424,12 @@ namespace SolroNor
 
                     UpdateStatus(StringTable.GetString92() + Convert.ToString(DtComp.Rows[i][StringTable.GetString93()]) + StringTable.GetString94());
                     string responseDbWrite = string.Format(StringTable.GetString109() + Convert.ToString(DtComp.Rows[i][StringTable.GetString93()]) + StringTable.GetString110(), Environment.NewLine, DateTime.Now);
-                    StreamWriter _responseDbWrite = new StreamWriter(StringTable.GetString17(), true);
-                    _responseDbWrite.Write(responseDbWrite);
-                    _responseDbWrite.Close();
+                    lock (DataAccessSQLite.LogFileLock)
+                    {
+                        StreamWriter _responseDbWrite = new StreamWriter(StringTable.GetString17(), true);
+                        _responseDbWrite.Write(responseDbWrite);
+                        _responseDbWrite.Close();
+                    }
                 }
             }
         }
@@ -445,9 +450,12 @@ namespace SolroNor
 
                     UpdateStatus(StringTable.GetString92() + Convert.ToString(DtComp.Rows[i][StringTable.GetString93()]) + StringTable.GetString94());
                     string responseDbWrite = string.Format(StringTable.GetString111() + Convert.ToString(DtComp.Rows[i][StringTable.GetString93()]) + StringTable.GetString110(), Environment.NewLine, DateTime.Now);
-                    StreamWriter _responseDbWrite = new StreamWriter(StringTable.GetString17(), true);
-                    _responseDbWrite.Write(responseDbWrite);
-                    _responseDbWrite.Close();
+                    lock (DataAccessSQLite.LogFileLock)
+                    {
+                        StreamWriter _responseDbWrite = new StreamWriter(StringTable.GetString17(), true);
+                        _responseDbWrite.Write(responseDbWrite);
+                        _responseDbWrite.Close();
+                    }
                 }
             }
         }
@@ -467,9 +475,12 @@ namespace SolroNor
 
                     UpdateStatus(StringTable.GetString92() + Convert.ToString(DtComp.Rows[i][StringTable.GetString93()]) + StringTable.GetString94());
                     string responseDbWrite = string.Format(StringTable.GetString112() + Convert.ToString(DtComp.Rows[i][StringTable.GetString93()]) + StringTable.GetString110(), Environment.NewLine, DateTime.Now);
-                    StreamWriter _responseDbWrite = new StreamWriter(StringTable.GetString17(), true);
-                    _responseDbWrite.Write(responseDbWrite);
-                    _responseDbWrite.Close();
+                    lock (DataAccessSQLite.LogFileLock)
+                    {
+                        StreamWriter _responseDbWrite = new StreamWriter(StringTable.GetString17(), true);
+                        _responseDbWrite.Write(responseDbWrite);
+                        _responseDbWrite.Close();
+                    }
                 }
             }
         }
@@ -489,9 +500,12 @@ namespace SolroNor
 
                     UpdateStatus(StringTable.GetString92() + Convert.ToString(DtComp.Rows[i][StringTable.GetString93()]) + StringTable.GetString94());
                     string responseDbWrite = string.Format(StringTable.GetString113() + Convert.ToString(DtComp.Rows[i][StringTable.GetString93()]) + StringTable.GetString110(), Environment.NewLine, DateTime.Now);
-                    StreamWriter _responseDbWrite = new StreamWriter(StringTable.GetString17(), true);
-                    _responseDbWrite.Write(responseDbWrite);
-                    _responseDbWrite.Close();
+                    lock (DataAccessSQLite.LogFileLock)
+                    {
+                        StreamWriter _responseDbWrite = new StreamWriter(StringTable.GetString17(), true);
+                        _responseDbWrite.Write(responseDbWrite);
+                        _responseDbWrite.Close();
+                    }
                 }
             }
         }
@@ -910,9 +924,9 @@ namespace SolroNor
                 }
                 return _stResponseString;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                return ex.ToString();
+                throw;
             }
 
         }
@@ -954,6 +968,7 @@ namespace SolroNor
                 StreamWriter _wrErrorLog = new StreamWriter(StringTable.GetString17(), true);
                 _wrErrorLog.Write(messageString);
                 _wrErrorLog.Close();
+                throw;
             }
         }
         private string GetFtpFileSize(Uri uri)
@@ -1046,6 +1061,7 @@ namespace SolroNor
                 StreamWriter _wrErrorLog = new StreamWriter(StringTable.GetString17(), true);
                 _wrErrorLog.Write(messageString);
                 _wrErrorLog.Close();
+                throw;
             }
         }
         public void ExtractZip(string targetPath, string extractPath)
@@ -1093,9 +1109,18 @@ namespace SolroNor
         {
             try
             {
-                lblInstallationStatus.Text = msg;
-                lblInstallationStatus.Refresh();
-                Application.DoEvents();
+                if (this.lblInstallationStatus.InvokeRequired)
+                {
+                    // The branch update threads call this while the window's thread waits for them in
+                    // Join, so the text is posted to the window rather than sent.
+                    lblInstallationStatus.BeginInvoke(new Action<string>(UpdateStatus), new object[] { msg });
+                }
+                else
+                {
+                    lblInstallationStatus.Text = msg;
+                    lblInstallationStatus.Refresh();
+                    Application.DoEvents();
+                }
             }
             catch (Exception ex)
             {

@@ -14,9 +14,9 @@ namespace SolroNor
     {
         /// <summary>
         /// Splits day-month-year text on '-' when present, otherwise on '/', and reorders the parts
-        /// to year-month-day before an exact parse that also needs a time part: the year is the
+        /// to year-month-day before an exact parse, with or without a time part: the year is the
         /// first four characters of the last part, and the time after it moves behind the day.
-        /// Text that does not fit is parsed as given. Errors are appended to the log file.
+        /// Text that does not fit is logged and then parsed as given.
         /// </summary>
         public static DateTime GetFormatedDate(string date)
         {
@@ -27,16 +27,10 @@ namespace SolroNor
                 string[] dates = date.Split(separator);
                 string reorderedDate = dates[2].Substring(0, 4) + "-" + dates[1] + "-" + dates[0] + dates[2].Substring(4);
                 IFormatProvider culture = new CultureInfo("en-uk", true);
-                initDate = DateTime.ParseExact(reorderedDate, "yyyy-MM-dd HH:mm:ss", culture);
+                initDate = DateTime.ParseExact(reorderedDate, new string[] { "yyyy-MM-dd HH:mm:ss", "yyyy-MM-dd" }, culture, DateTimeStyles.None);
             }
             catch (Exception exc)
             {
-                // The fallback parse has no handler of its own, so a failure here reaches the
-                // caller before anything is logged.
-                IFormatProvider culture = new CultureInfo("en-uk", true);
-
-                initDate = DateTime.ParseExact(date, "yyyy-MM-dd HH:mm:ss", culture);
-
                 string message1;
                 message1 = string.Format("Message: {0}{1}StackTrace: {2}{3}Data: {4}{5}",
                 exc.Message, Environment.NewLine, exc.StackTrace, Environment.NewLine, DateTime.Now,
@@ -45,6 +39,12 @@ namespace SolroNor
                 StreamWriter sw1 = new StreamWriter(StringTable.GetString17(), true);
                 sw1.Write(message1);
                 sw1.Close();
+
+                // The fallback parse has no handler of its own, so a failure here reaches the
+                // caller after the first failure is logged.
+                IFormatProvider culture = new CultureInfo("en-uk", true);
+
+                initDate = DateTime.ParseExact(date, new string[] { "yyyy-MM-dd HH:mm:ss", "yyyy-MM-dd" }, culture, DateTimeStyles.None);
             }
 
             return initDate;
@@ -97,8 +97,8 @@ namespace SolroNor
 
         public static bool IsValidXmlDate(string date)
         {
-            // Checks the shape only: any day from 00 to 31 passes in every month.
-            Match match = Regex.Match(date, @"^\d{4}-((0\d)|(1[012]))-(([012]\d)|3[01])$");
+            // Checks the shape only: any day from 01 to 31 passes in every month.
+            Match match = Regex.Match(date, @"^\d{4}-((0[1-9])|(1[012]))-((0[1-9])|([12]\d)|3[01])$");
             return match.Success;
         }
     }

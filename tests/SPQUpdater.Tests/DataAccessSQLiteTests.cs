@@ -42,5 +42,16 @@ namespace SolroNor.Tests
             Assert.Equal("4", DataAccessSQLite.ExecuteScalar(ref connection, "SELECT SUM(id) FROM branch"));
             connection.Close();
         }
+
+        [Fact]
+        public void RecordsTheUpdateAndGivesZeroWhenNoRowChanges()
+        {
+            DataAccessSQLite.ConnectionString = NewDatabase();
+            DataAccessSQLite.AlterTable("CREATE TABLE updates (id INTEGER PRIMARY KEY, version TEXT)");
+
+            Assert.Equal(1, DataAccessSQLite.InsertDataGetID("INSERT INTO updates (version) VALUES ('3.1')", "SELECT last_insert_rowid()"));
+            Assert.Equal(0, DataAccessSQLite.UpdateDataGetID("UPDATE updates SET version = '3.2' WHERE id = 7", "SELECT last_insert_rowid()"));
+            Assert.Equal("1", DataAccessSQLite.FindQueryResultInSingleValue("SELECT COUNT(*) FROM updates WHERE version = '3.1'"));
+        }
     }
 }
