@@ -259,10 +259,11 @@ namespace SolroNor
                     // per-connection value such as the last inserted row id still refers to that
                     // write.
                     LastInsertId = Convert.ToInt32(cmd.ExecuteScalar());
+                    return LastInsertId;
                 }
-                // LastInsertId is static and shared by InsertDataGetID and UpdateDataGetID; it is
-                // returned only when this write touched a row.
-                return returnValue > 0 ? LastInsertId : 0;
+                // LastInsertId is static and shared by InsertDataGetID and UpdateDataGetID, so it
+                // is not returned for a write that touched no row.
+                return 0;
             }
             catch (Exception ex)
             {
@@ -321,8 +322,9 @@ namespace SolroNor
                     // This shares the LastInsertId field and the skip-on-zero-rows rule with
                     // InsertDataGetID.
                     LastInsertId = Convert.ToInt32(cmd.ExecuteScalar());
+                    return LastInsertId;
                 }
-                return returnValue > 0 ? LastInsertId : 0;
+                return 0;
             }
             catch (Exception ex)
             {

@@ -21,13 +21,14 @@ namespace SolroNor
         public static DateTime GetFormatedDate(string date)
         {
             DateTime initDate;
+            string[] formats = new string[] { "yyyy-MM-dd HH:mm:ss", "yyyy-MM-dd" };
             try
             {
                 char separator = (date.Contains("-")) ? Convert.ToChar("-") : Convert.ToChar("/");
                 string[] dates = date.Split(separator);
                 string reorderedDate = dates[2].Substring(0, 4) + "-" + dates[1] + "-" + dates[0] + dates[2].Substring(4);
                 IFormatProvider culture = new CultureInfo("en-uk", true);
-                initDate = DateTime.ParseExact(reorderedDate, new string[] { "yyyy-MM-dd HH:mm:ss", "yyyy-MM-dd" }, culture, DateTimeStyles.None);
+                initDate = DateTime.ParseExact(reorderedDate, formats, culture, DateTimeStyles.None);
             }
             catch (Exception exc)
             {
@@ -44,7 +45,7 @@ namespace SolroNor
                 // caller after the first failure is logged.
                 IFormatProvider culture = new CultureInfo("en-uk", true);
 
-                initDate = DateTime.ParseExact(date, new string[] { "yyyy-MM-dd HH:mm:ss", "yyyy-MM-dd" }, culture, DateTimeStyles.None);
+                initDate = DateTime.ParseExact(date, formats, culture, DateTimeStyles.None);
             }
 
             return initDate;
