@@ -1,8 +1,13 @@
 using System.Collections.Generic;
 using System.Data.SQLite;
 using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
 using Strings;
 using Xunit;
+
+// The tests write to the program's one log file, which only one writer at a time may hold open.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace SolroNor.Tests
 {
@@ -41,6 +46,15 @@ namespace SolroNor.Tests
             SQLiteConnection connection = new SQLiteConnection(connectionString);
             Assert.Equal("4", DataAccessSQLite.ExecuteScalar(ref connection, "SELECT SUM(id) FROM branch"));
             connection.Close();
+        }
+
+        [Fact]
+        public void BranchThreadsLogTheirFailingStatementsSideBySide()
+        {
+            var failing = Enumerable.Repeat("INSERT INTO missing VALUES (1)", 2000).ToList();
+            Task[] branches = Enumerable.Range(0, 4).Select(i => Task.Run(() => DataAccessSQLite.RunBulkQuery(failing, NewDatabase()))).ToArray();
+
+            Task.WaitAll(branches);
         }
 
         [Fact]
