@@ -7,12 +7,12 @@ namespace SolroNor
 {
     public partial class SPQUpdater
     {
-        private ProgressBar btnInstall;
+        private ProgressBar progressInstall;
         private Button btnUpdate;
         private Label lblInstallationStatus;
         private System.Windows.Forms.Timer timer1;
         private Label lblTextInstall;
-        private Button cbCancel;
+        private Button btnCancel;
         private Panel pnlSetPath;
         private Panel pnlDisplayDetails;
         private WebBrowser browser1;
@@ -35,12 +35,12 @@ namespace SolroNor
         {
             this.components = new System.ComponentModel.Container();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(SPQUpdater));
-            this.btnInstall = new System.Windows.Forms.ProgressBar();
+            this.progressInstall = new System.Windows.Forms.ProgressBar();
             this.btnUpdate = new System.Windows.Forms.Button();
             this.lblInstallationStatus = new System.Windows.Forms.Label();
             this.timer1 = new System.Windows.Forms.Timer(this.components);
             this.lblTextInstall = new System.Windows.Forms.Label();
-            this.cbCancel = new System.Windows.Forms.Button();
+            this.btnCancel = new System.Windows.Forms.Button();
             this.pnlSetPath = new System.Windows.Forms.Panel();
             this.pnlDisplayDetails = new System.Windows.Forms.Panel();
             this.browser1 = new System.Windows.Forms.WebBrowser();
@@ -54,12 +54,12 @@ namespace SolroNor
             ((System.ComponentModel.ISupportInitialize)(this.picbanner)).BeginInit();
             this.SuspendLayout();
             // 
-            // btnInstall
+            // progressInstall
             // 
-            this.btnInstall.Location = new System.Drawing.Point(24, 22);
-            this.btnInstall.Name = StringTable.GetString177();
-            this.btnInstall.Size = new System.Drawing.Size(734, 23);
-            this.btnInstall.TabIndex = 7;
+            this.progressInstall.Location = new System.Drawing.Point(24, 22);
+            this.progressInstall.Name = StringTable.GetString177();
+            this.progressInstall.Size = new System.Drawing.Size(734, 23);
+            this.progressInstall.TabIndex = 7;
             // 
             // btnUpdate
             // 
@@ -102,30 +102,30 @@ namespace SolroNor
             this.lblTextInstall.TabIndex = 9;
             this.lblTextInstall.Text = StringTable.GetString186();
             // 
-            // cbCancel
+            // btnCancel
             // 
-            this.cbCancel.BackColor = System.Drawing.Color.White;
-            this.cbCancel.FlatAppearance.BorderColor = System.Drawing.Color.FromArgb(((int)(((byte)(0)))), ((int)(((byte)(0)))), ((int)(((byte)(192)))));
-            this.cbCancel.FlatAppearance.MouseDownBackColor = System.Drawing.Color.Crimson;
-            this.cbCancel.FlatAppearance.MouseOverBackColor = System.Drawing.Color.LightCoral;
-            this.cbCancel.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            this.cbCancel.Font = new System.Drawing.Font(StringTable.GetString178(), 9.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.cbCancel.ForeColor = System.Drawing.Color.Navy;
-            this.cbCancel.Location = new System.Drawing.Point(660, 55);
-            this.cbCancel.Margin = new System.Windows.Forms.Padding(4);
-            this.cbCancel.Name = StringTable.GetString187();
-            this.cbCancel.Size = new System.Drawing.Size(100, 36);
-            this.cbCancel.TabIndex = 10;
-            this.cbCancel.Text = StringTable.GetString188();
-            this.cbCancel.UseVisualStyleBackColor = false;
-            this.cbCancel.Click += new System.EventHandler(this.cbCancel_Click);
+            this.btnCancel.BackColor = System.Drawing.Color.White;
+            this.btnCancel.FlatAppearance.BorderColor = System.Drawing.Color.FromArgb(((int)(((byte)(0)))), ((int)(((byte)(0)))), ((int)(((byte)(192)))));
+            this.btnCancel.FlatAppearance.MouseDownBackColor = System.Drawing.Color.Crimson;
+            this.btnCancel.FlatAppearance.MouseOverBackColor = System.Drawing.Color.LightCoral;
+            this.btnCancel.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
+            this.btnCancel.Font = new System.Drawing.Font(StringTable.GetString178(), 9.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.btnCancel.ForeColor = System.Drawing.Color.Navy;
+            this.btnCancel.Location = new System.Drawing.Point(660, 55);
+            this.btnCancel.Margin = new System.Windows.Forms.Padding(4);
+            this.btnCancel.Name = StringTable.GetString187();
+            this.btnCancel.Size = new System.Drawing.Size(100, 36);
+            this.btnCancel.TabIndex = 10;
+            this.btnCancel.Text = StringTable.GetString188();
+            this.btnCancel.UseVisualStyleBackColor = false;
+            this.btnCancel.Click += new System.EventHandler(this.btnCancel_Click);
             // 
             // pnlSetPath
             // 
             this.pnlSetPath.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(245)))), ((int)(((byte)(248)))), ((int)(((byte)(250)))));
             this.pnlSetPath.Controls.Add(this.btnUpdate);
-            this.pnlSetPath.Controls.Add(this.btnInstall);
-            this.pnlSetPath.Controls.Add(this.cbCancel);
+            this.pnlSetPath.Controls.Add(this.progressInstall);
+            this.pnlSetPath.Controls.Add(this.btnCancel);
             this.pnlSetPath.Controls.Add(this.lblInstallationStatus);
             this.pnlSetPath.Dock = System.Windows.Forms.DockStyle.Top;
             this.pnlSetPath.Location = new System.Drawing.Point(0, 0);
@@ -206,8 +206,8 @@ namespace SolroNor
             this.Padding = new System.Windows.Forms.Padding(1);
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = StringTable.GetString197();
-            this.Load += new System.EventHandler(this.clsSPQU_Load);
-            this.Shown += new System.EventHandler(this.clsSPQU_Shown);
+            this.Load += new System.EventHandler(this.SPQUpdater_Load);
+            this.Shown += new System.EventHandler(this.SPQUpdater_Shown);
             this.pnlSetPath.ResumeLayout(false);
             this.pnlSetPath.PerformLayout();
             this.pnlDisplayDetails.ResumeLayout(false);

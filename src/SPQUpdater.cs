@@ -30,14 +30,14 @@ namespace SolroNor
             CheckUpdateAvailable();
         }
 
-        private void clsSPQU_Load(object sender, EventArgs e)
+        private void SPQUpdater_Load(object sender, EventArgs e)
         {
             this.Text = StringTable.GetString44();
             if (!Directory.Exists(CommonAccess.BackupFolder_Path))
                 Directory.CreateDirectory(CommonAccess.BackupFolder_Path);
         }
         string New_DatabasePath;
-        private void clsSPQU_Shown(object sender, EventArgs e)
+        private void SPQUpdater_Shown(object sender, EventArgs e)
         {
             if (File.Exists(Application.StartupPath + StringTable.GetString45()))
             {
@@ -250,8 +250,8 @@ namespace SolroNor
 
                         UpdateStatus(StringTable.GetString83());
                         UpdateStatus(StringTable.GetString84());
-                        btnInstall.Value = btnInstall.Maximum;
-                        btnInstall.Refresh();
+                        progressInstall.Value = progressInstall.Maximum;
+                        progressInstall.Refresh();
                         var responseDbWrite = string.Format(StringTable.GetString85());
                         StreamWriter _responseDbWrite = new StreamWriter(StringTable.GetString17(), true);
                         _responseDbWrite.Write(responseDbWrite);
@@ -346,8 +346,8 @@ namespace SolroNor
 
                         UpdateStatus(StringTable.GetString83());
                         UpdateStatus(StringTable.GetString97());
-                        btnInstall.Value = btnInstall.Maximum;
-                        btnInstall.Refresh();
+                        progressInstall.Value = progressInstall.Maximum;
+                        progressInstall.Refresh();
                         string responseDbWrite2 = string.Format(StringTable.GetString98());
                         StreamWriter _responseDbWrite2 = new StreamWriter(StringTable.GetString17(), true);
                         _responseDbWrite2.Write(responseDbWrite2);
@@ -370,8 +370,8 @@ namespace SolroNor
                 int _updateSELLALORUpdateTableValue = DataAccessSQLite.UpdateDataGetID(query5, query2);
 
                 UpdateStatus(StringTable.GetString103());
-                btnInstall.Value = btnInstall.Maximum;
-                btnInstall.Refresh();
+                progressInstall.Value = progressInstall.Maximum;
+                progressInstall.Refresh();
                 string logWrite = string.Format(StringTable.GetString104());
                 StreamWriter _logWrite = new StreamWriter(StringTable.GetString17(), true);
                 _logWrite.Write(logWrite);
@@ -394,8 +394,8 @@ namespace SolroNor
 
                 UpdateStatus(StringTable.GetString106());
                 UpdateStatus(StringTable.GetString107());
-                btnInstall.Value = btnInstall.Maximum;
-                btnInstall.Refresh();
+                progressInstall.Value = progressInstall.Maximum;
+                progressInstall.Refresh();
                 string logWrite = string.Format(StringTable.GetString108());
                 StreamWriter _wrlogWrite = new StreamWriter(StringTable.GetString17(), true);
                 _wrlogWrite.Write(logWrite);
@@ -954,7 +954,7 @@ namespace SolroNor
                     while ((bytesRead = ftpStream.Read(byteBuffer, 0, bufferSize)) > 0)
                     {
                         localFileStream.Write(byteBuffer, 0, bytesRead);
-                        UpdateStatusProgrress(string.Format(StringTable.GetString159(), btnInstall.Value, btnInstall.Maximum), (bytesRead / 1024));
+                        UpdateStatusProgrress(string.Format(StringTable.GetString159(), progressInstall.Value, progressInstall.Maximum), (bytesRead / 1024));
                     }
                     ftpStream.Close();
                     localFileStream.Close();
@@ -1028,7 +1028,7 @@ namespace SolroNor
                 while ((bytesRead = ftpStream.Read(byteBuffer, 0, bufferSize)) > 0)
                 {
                     localFileStream.Write(byteBuffer, 0, bytesRead);
-                    UpdateStatusProgrress(string.Format(StringTable.GetString167(), btnInstall.Value, btnInstall.Maximum), (bytesRead / 1024));
+                    UpdateStatusProgrress(string.Format(StringTable.GetString167(), progressInstall.Value, progressInstall.Maximum), (bytesRead / 1024));
                 }
 
                 ftpStream.Close();
@@ -1086,14 +1086,14 @@ namespace SolroNor
         {
             try
             {
-                if (this.btnInstall.InvokeRequired)
+                if (this.progressInstall.InvokeRequired)
                 {
-                    btnInstall.Invoke(new Action<int, int>(UpdateStatusBarProperties), new object[] { min, max });
+                    progressInstall.Invoke(new Action<int, int>(UpdateStatusBarProperties), new object[] { min, max });
                 }
                 else
                 {
-                    this.btnInstall.Minimum = min;
-                    this.btnInstall.Maximum = max;
+                    this.progressInstall.Minimum = min;
+                    this.progressInstall.Maximum = max;
                 }
                 Application.DoEvents();
             }
@@ -1134,17 +1134,17 @@ namespace SolroNor
         {
             try
             {
-                if (this.btnInstall.InvokeRequired)
+                if (this.progressInstall.InvokeRequired)
                 {
-                    btnInstall.Invoke(new Action<string, int>(UpdateStatusProgrress), new object[] { message, increamentProgress });
+                    progressInstall.Invoke(new Action<string, int>(UpdateStatusProgrress), new object[] { message, increamentProgress });
                 }
                 else
                 {
                     lblInstallationStatus.Text = message;
-                    if (this.btnInstall.Maximum > (this.btnInstall.Value + increamentProgress))
-                        this.btnInstall.Value = this.btnInstall.Value + increamentProgress;
+                    if (this.progressInstall.Maximum > (this.progressInstall.Value + increamentProgress))
+                        this.progressInstall.Value = this.progressInstall.Value + increamentProgress;
                 }
-                btnInstall.Refresh();
+                progressInstall.Refresh();
                 Application.DoEvents();
             }
             catch (Exception ex)
@@ -1190,7 +1190,7 @@ namespace SolroNor
         #endregion "Helper method"
 
         #region "Cancelled"
-        private void cbCancel_Click(object sender, EventArgs e)
+        private void btnCancel_Click(object sender, EventArgs e)
         {
             if (MessageBox.Show(StringTable.GetString172(), StringTable.GetString173(), MessageBoxButtons.YesNo) == DialogResult.Yes)
             {
@@ -1200,8 +1200,8 @@ namespace SolroNor
 
                 UpdateStatus(StringTable.GetString175());
                 UpdateStatus(StringTable.GetString176());
-                btnInstall.Value = btnInstall.Maximum;
-                btnInstall.Refresh();
+                progressInstall.Value = progressInstall.Maximum;
+                progressInstall.Refresh();
                 strLock = string.Format(StringTable.GetString86(), CommonAccess.SPEQTAGSTApp_Path);
                 Process.Start(strLock);
                 Close();
