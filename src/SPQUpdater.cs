@@ -20,7 +20,7 @@ namespace SolroNor
     {
         public static string backupFolderPath = string.Empty;
         DownLoadService downloadService = new DownLoadService();
-        private string strLock = string.Empty;
+        private string appStartPath = string.Empty;
         private string backUpFname = string.Empty;
         public SPQUpdater()
         {
@@ -257,8 +257,8 @@ namespace SolroNor
                         _responseDbWrite.Write(responseDbWrite);
                         _responseDbWrite.Close();
 
-                        strLock = string.Format(StringTable.GetString86(), CommonAccess.SPEQTAGSTApp_Path);
-                        Process.Start(strLock);
+                        appStartPath = string.Format(StringTable.GetString86(), CommonAccess.SPEQTAGSTApp_Path);
+                        Process.Start(appStartPath);
                         Close();
                         return;
                     }
@@ -288,10 +288,10 @@ namespace SolroNor
                             {
                                 foreach (DataRow dr in companyTable.Rows)
                                 {
-                                    string ss = CommonAccess.Database_Path + dr[StringTable.GetString91()].ToString() + StringTable.GetString18();
-                                    if (Directory.Exists(ss))
+                                    string companyFolder = CommonAccess.Database_Path + dr[StringTable.GetString91()].ToString() + StringTable.GetString18();
+                                    if (Directory.Exists(companyFolder))
                                     {
-                                        DBConnPath = (StringTable.GetString15() + ss + StringTable.GetString89());
+                                        DBConnPath = (StringTable.GetString15() + companyFolder + StringTable.GetString89());
                                         Application.DoEvents();
                                         DataAccessSQLite.RunBulkQuery(queries, DBConnPath);
 
@@ -353,8 +353,8 @@ namespace SolroNor
                         _responseDbWrite2.Write(responseDbWrite2);
                         _responseDbWrite2.Close();
 
-                        strLock = string.Format(StringTable.GetString86(), CommonAccess.SPEQTAGSTApp_Path);
-                        Process.Start(strLock);
+                        appStartPath = string.Format(StringTable.GetString86(), CommonAccess.SPEQTAGSTApp_Path);
+                        Process.Start(appStartPath);
                         Close();
                         return;
                     }
@@ -377,8 +377,8 @@ namespace SolroNor
                 _logWrite.Write(logWrite);
                 _logWrite.Close();
 
-                strLock = string.Format(StringTable.GetString86(), CommonAccess.SPEQTAGSTApp_Path);
-                Process.Start(strLock);
+                appStartPath = string.Format(StringTable.GetString86(), CommonAccess.SPEQTAGSTApp_Path);
+                Process.Start(appStartPath);
                 Close();
             }
             catch (Exception ex3)
@@ -401,8 +401,8 @@ namespace SolroNor
                 _wrlogWrite.Write(logWrite);
                 _wrlogWrite.Close();
 
-                strLock = string.Format(StringTable.GetString86(), CommonAccess.SPEQTAGSTApp_Path);
-                Process.Start(strLock);
+                appStartPath = string.Format(StringTable.GetString86(), CommonAccess.SPEQTAGSTApp_Path);
+                Process.Start(appStartPath);
                 Close();
             }
             finally
@@ -415,10 +415,10 @@ namespace SolroNor
         {
             for (int i = intStart; i <= intEnd; i++)
             {
-                string ss = CommonAccess.Database_Path + DtComp.Rows[i][StringTable.GetString91()].ToString() + StringTable.GetString18();
-                if (Directory.Exists(ss))
+                string companyFolder = CommonAccess.Database_Path + DtComp.Rows[i][StringTable.GetString91()].ToString() + StringTable.GetString18();
+                if (Directory.Exists(companyFolder))
                 {
-                    DBConnPath = (StringTable.GetString15() + ss + StringTable.GetString89());
+                    DBConnPath = (StringTable.GetString15() + companyFolder + StringTable.GetString89());
                     Application.DoEvents();
                     DataAccessSQLite.RunBulkQuery(list, DBConnPath);
 
@@ -441,10 +441,10 @@ namespace SolroNor
         {
             for (int i = intStart; i <= intEnd; i++)
             {
-                string ss = CommonAccess.Database_Path + DtComp.Rows[i][StringTable.GetString91()].ToString() + StringTable.GetString18();
-                if (Directory.Exists(ss))
+                string companyFolder = CommonAccess.Database_Path + DtComp.Rows[i][StringTable.GetString91()].ToString() + StringTable.GetString18();
+                if (Directory.Exists(companyFolder))
                 {
-                    DBConnPath = (StringTable.GetString15() + ss + StringTable.GetString89());
+                    DBConnPath = (StringTable.GetString15() + companyFolder + StringTable.GetString89());
                     Application.DoEvents();
                     DataAccessSQLite.RunBulkQuery(list, DBConnPath);
 
@@ -466,10 +466,10 @@ namespace SolroNor
         {
             for (int i = intStart; i <= intEnd; i++)
             {
-                string ss = CommonAccess.Database_Path + DtComp.Rows[i][StringTable.GetString91()].ToString() + StringTable.GetString18();
-                if (Directory.Exists(ss))
+                string companyFolder = CommonAccess.Database_Path + DtComp.Rows[i][StringTable.GetString91()].ToString() + StringTable.GetString18();
+                if (Directory.Exists(companyFolder))
                 {
-                    DBConnPath = (StringTable.GetString15() + ss + StringTable.GetString89());
+                    DBConnPath = (StringTable.GetString15() + companyFolder + StringTable.GetString89());
                     Application.DoEvents();
                     DataAccessSQLite.RunBulkQuery(list, DBConnPath);
 
@@ -491,10 +491,10 @@ namespace SolroNor
         {
             for (int i = intStart; i <= intEnd; i++)
             {
-                string ss = CommonAccess.Database_Path + DtComp.Rows[i][StringTable.GetString91()].ToString() + StringTable.GetString18();
-                if (Directory.Exists(ss))
+                string companyFolder = CommonAccess.Database_Path + DtComp.Rows[i][StringTable.GetString91()].ToString() + StringTable.GetString18();
+                if (Directory.Exists(companyFolder))
                 {
-                    DBConnPath = (StringTable.GetString15() + ss + StringTable.GetString89());
+                    DBConnPath = (StringTable.GetString15() + companyFolder + StringTable.GetString89());
                     Application.DoEvents();
                     DataAccessSQLite.RunBulkQuery(list, DBConnPath);
 
@@ -1202,8 +1202,8 @@ namespace SolroNor
                 UpdateStatus(StringTable.GetString176());
                 progressInstall.Value = progressInstall.Maximum;
                 progressInstall.Refresh();
-                strLock = string.Format(StringTable.GetString86(), CommonAccess.SPEQTAGSTApp_Path);
-                Process.Start(strLock);
+                appStartPath = string.Format(StringTable.GetString86(), CommonAccess.SPEQTAGSTApp_Path);
+                Process.Start(appStartPath);
                 Close();
             }
         }
