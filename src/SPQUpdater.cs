@@ -153,13 +153,12 @@ namespace SolroNor
                 Application.DoEvents();
                 Application.DoEvents();
 
-                string query = string.Empty;
-                query = StringTable.GetString63();
-                query = string.Concat(new object[] { query, StringTable.GetString64(), EscapeSql(Convert.ToString(CommonAccess.VersionDate)), StringTable.GetString65(), System.DateTime.Now, StringTable.GetString65(), EscapeSql(Convert.ToString(CommonAccess.ExeVersion)), StringTable.GetString66() });
+                string query = StringTable.GetString63();
+                query = string.Concat(new object[] { query, StringTable.GetString64(), EscapeSql(CommonAccess.VersionDate), StringTable.GetString65(), System.DateTime.Now, StringTable.GetString65(), EscapeSql(CommonAccess.ExeVersion), StringTable.GetString66() });
                 string query2 = StringTable.GetString47();
                 int _insertSTARUpdUpdateTableValue = DataAccessSQLite.InsertDataGetID(query, query2);
                 if (_insertSTARUpdUpdateTableValue > 0)
-                    CommonAccess.VersionId = Convert.ToInt32(_insertSTARUpdUpdateTableValue);
+                    CommonAccess.VersionId = _insertSTARUpdUpdateTableValue;
                 Application.DoEvents();
                 string strBackUpPath = CommonAccess.SPEQTAGSTApp_Path + StringTable.GetString67();
                 DirectoryInfo dir2 = new DirectoryInfo(strBackUpPath);
@@ -219,11 +218,8 @@ namespace SolroNor
                 {
                     try
                     {
-                        List<string> queries;
-                        queries = new List<string>();
-                        queries = SqliteQuerys(CommonAccess.SPEQTAGSTApp_Path + StringTable.GetString78());
+                        List<string> queries = SqliteQuerys(CommonAccess.SPEQTAGSTApp_Path + StringTable.GetString78());
 
-                        DBConnPath = string.Empty;
                         DBConnPath = StringTable.GetString15() + CommonAccess.Database_Path + StringTable.GetString27();
                         Application.DoEvents();
                         DataAccessSQLite.RunBulkQuery(queries, DBConnPath);
@@ -270,11 +266,8 @@ namespace SolroNor
                 {
                     try
                     {
-                        List<string> queries;
-                        queries = new List<string>();
-                        queries = SqliteQuerys(CommonAccess.SPEQTAGSTApp_Path + StringTable.GetString87());
+                        List<string> queries = SqliteQuerys(CommonAccess.SPEQTAGSTApp_Path + StringTable.GetString87());
                         companyTable = DataAccessSQLite.GetDataTable(StringTable.GetString88());
-                        DBConnPath = string.Empty;
                         DBConnPath = StringTable.GetString15() + CommonAccess.Database_Path + StringTable.GetString89();
                         Application.DoEvents();
                         DataAccessSQLite.RunBulkQuery(queries, DBConnPath);
@@ -307,8 +300,7 @@ namespace SolroNor
                             }
                             else
                             {
-                                int DB_In_OneThread;
-                                DB_In_OneThread = companyTable.Rows.Count / 4;
+                                int DB_In_OneThread = companyTable.Rows.Count / 4;
 
                                 Thread minionRunFirst = new Thread(() => runFirst(0, DB_In_OneThread - 1, companyTable, queries, CommonAccess.Database_Path));
                                 minionRunFirst.Start();
@@ -364,10 +356,10 @@ namespace SolroNor
                 UpdateStatus(StringTable.GetString99());
                 Application.DoEvents();
 
-                string query5 = string.Concat(new object[] { StringTable.GetString100(), DateTime.Now, StringTable.GetString101(), EscapeSql(Convert.ToString(CommonAccess.ExeVersion)), StringTable.GetString102(), CommonAccess.VersionId });
+                string query5 = string.Concat(new object[] { StringTable.GetString100(), DateTime.Now, StringTable.GetString101(), EscapeSql(CommonAccess.ExeVersion), StringTable.GetString102(), CommonAccess.VersionId });
 
                 Application.DoEvents();
-                int _updateSELLALORUpdateTableValue = DataAccessSQLite.UpdateDataGetID(query5, query2);
+                DataAccessSQLite.UpdateDataGetID(query5, query2);
 
                 UpdateStatus(StringTable.GetString103());
                 progressInstall.Value = progressInstall.Maximum;
@@ -808,7 +800,7 @@ namespace SolroNor
                 request.Headers.Add(StringTable.GetString149(), StringTable.GetString150());
                 string result = GetApi(request);
 
-                if (result != null && !result.ToString().Trim().Equals(StringTable.GetString3()))
+                if (result != null && !result.Trim().Equals(StringTable.GetString3()))
                 {
                     DataAccessSQLite.UpdateDataGetID((StringTable.GetString46() + CommonAccess.VersionId), StringTable.GetString47());
                     result = result.Replace(StringTable.GetString151(), string.Empty).Replace(StringTable.GetString152(), string.Empty);
@@ -826,10 +818,9 @@ namespace SolroNor
                     {
                         browser1.Refresh();
 
-                        string description = Convert.ToString(AvlUpdDetailResult.Description);
                         browser1.DocumentText = StringTable.GetString8();
                         browser1.Document.OpenNew(true);
-                        browser1.Document.Write(description);
+                        browser1.Document.Write(AvlUpdDetailResult.Description);
                         browser1.Refresh();
                     }
                 }
@@ -853,7 +844,7 @@ namespace SolroNor
                 request.Headers.Add(StringTable.GetString149(), StringTable.GetString150());
                 string result = GetApi(request);
                 result = result.Replace(StringTable.GetString151(), string.Empty).Replace(StringTable.GetString152(), string.Empty);
-                if (result != null && !result.ToString().Trim().Equals(StringTable.GetString3()))
+                if (result != null && !result.Trim().Equals(StringTable.GetString3()))
                 {
                     result = result.Replace(StringTable.GetString151(), string.Empty).Replace(StringTable.GetString152(), string.Empty);
                     JsonSerializer _JsonSerializer = new JsonSerializer();
@@ -871,7 +862,7 @@ namespace SolroNor
                         isAvailable = true;
                         btnUpdate.Visible = true;
                         browser1.Refresh();
-                        browser1.DocumentText = Convert.ToString(_AvailabaleUpdate.Description);
+                        browser1.DocumentText = _AvailabaleUpdate.Description;
                         CommonAccess.ExeVersion = _AvailabaleUpdate.SoftwareVersion;
                         CommonAccess.VersionDate = Convert.ToString(_AvailabaleUpdate.AvailableOn);
 
@@ -941,7 +932,7 @@ namespace SolroNor
                 DeleteAndReCreateIfPreviouseFolderExists();
                 WebRequest request = WebRequest.Create(serverUri);
                 string sourceLen = GetFtpFileSize(serverUri);
-                if (Convert.ToString(sourceLen) != null || Convert.ToString(sourceLen) != StringTable.GetString3())
+                if (sourceLen != null || sourceLen != StringTable.GetString3())
                 {
                     UpdateStatusBarProperties(0, (Convert.ToInt32(sourceLen) / 1024));
                     Stream ftpStream = request.GetResponse().GetResponseStream();
@@ -1157,9 +1148,8 @@ namespace SolroNor
         }
         public List<string> SqliteQuerys(string path)
         {
-            string query_with_sepper = string.Empty;
             List<string> list_of_string = new List<string>();
-            query_with_sepper = File.ReadAllText(path);
+            string query_with_sepper = File.ReadAllText(path);
             query_with_sepper = query_with_sepper.Replace(StringTable.GetString168(), StringTable.GetString3()).Replace(StringTable.GetString169(), StringTable.GetString3());
             foreach (string item in query_with_sepper.Split(new string[] { StringTable.GetString170() }, StringSplitOptions.None))
                 list_of_string.Add(item);
