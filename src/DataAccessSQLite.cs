@@ -67,9 +67,7 @@ namespace SolroNor
             {
                 if (cnn.State != ConnectionState.Open) cnn.Open();
                 var cmd = new SQLiteCommand(sql, cnn);
-                int returnValue = cmd.ExecuteNonQuery();
-
-                return returnValue;
+                return cmd.ExecuteNonQuery();
             }
             catch (Exception ex)
             {               
@@ -85,8 +83,8 @@ namespace SolroNor
             {
                 // The connection is opened only when it is not already open, so a caller's open
                 // connection is reused and left open when this method returns.
-                bool cnWasClosed = cnn.State == ConnectionState.Open;
-                if (!cnWasClosed)
+                bool cnWasOpen = cnn.State == ConnectionState.Open;
+                if (!cnWasOpen)
                     cnn.Open();
                 SQLiteCommand cmd = new SQLiteCommand(sql, cnn);
                 object result = cmd.ExecuteScalar();
@@ -142,8 +140,7 @@ namespace SolroNor
         {
             try
             {
-                SQLiteConnection connection = new SQLiteConnection(ConnectionString.ToString());
-                return connection;
+                return new SQLiteConnection(ConnectionString);
             }
             catch (Exception ex)
             {
@@ -186,9 +183,9 @@ namespace SolroNor
                     }
                     catch (Exception ex)
                     {
-                        string strErrFrameworkVerion = String.Format(Strings.StringTable.GetString4(), ex.Message + Strings.StringTable.GetString20() + query, System.Environment.NewLine, ex.StackTrace, System.Environment.NewLine, DateTime.Now, System.Environment.NewLine);
+                        string messageString = String.Format(Strings.StringTable.GetString4(), ex.Message + Strings.StringTable.GetString20() + query, System.Environment.NewLine, ex.StackTrace, System.Environment.NewLine, DateTime.Now, System.Environment.NewLine);
                         StreamWriter SendErrorToText = new StreamWriter(Strings.StringTable.GetString17(), true);
-                        SendErrorToText.Write(strErrFrameworkVerion);
+                        SendErrorToText.Write(messageString);
                         SendErrorToText.Close();
                     }
                 }
@@ -225,11 +222,11 @@ namespace SolroNor
                     }
                     catch (Exception ex)
                     {
-                        string strErrFrameworkVerion = String.Format(Strings.StringTable.GetString4(), ex.Message + Strings.StringTable.GetString22() + query, System.Environment.NewLine, ex.StackTrace, System.Environment.NewLine, DateTime.Now, System.Environment.NewLine);
+                        string messageString = String.Format(Strings.StringTable.GetString4(), ex.Message + Strings.StringTable.GetString22() + query, System.Environment.NewLine, ex.StackTrace, System.Environment.NewLine, DateTime.Now, System.Environment.NewLine);
                         lock (LogFileLock)
                         {
                             StreamWriter SendErrorToText = new StreamWriter(Strings.StringTable.GetString17(), true);
-                            SendErrorToText.Write(strErrFrameworkVerion);
+                            SendErrorToText.Write(messageString);
                             SendErrorToText.Close();
                         }
                     }
@@ -267,9 +264,9 @@ namespace SolroNor
             }
             catch (Exception ex)
             {
-                string strErrFrameworkVerion = String.Format(Strings.StringTable.GetString4(), ex.Message, System.Environment.NewLine, ex.StackTrace, System.Environment.NewLine, DateTime.Now, System.Environment.NewLine);
+                string messageString = String.Format(Strings.StringTable.GetString4(), ex.Message, System.Environment.NewLine, ex.StackTrace, System.Environment.NewLine, DateTime.Now, System.Environment.NewLine);
                 StreamWriter SendErrorToText = new StreamWriter(Strings.StringTable.GetString17(), true);
-                SendErrorToText.Write(strErrFrameworkVerion);
+                SendErrorToText.Write(messageString);
                 SendErrorToText.Close();
                 // Zero means failure here, and the error text is appended to the data-access log
                 // file.
@@ -288,16 +285,15 @@ namespace SolroNor
                 if (cnSqLite.State != ConnectionState.Open)
                     cnSqLite.Open();
                 SQLiteCommand cmd = new SQLiteCommand(query, cnSqLite);
-                cmd.CommandText = query;
                 cmd.CommandType = CommandType.Text;
                 cmd.ExecuteNonQuery();
                 cnSqLite.Close();
             }
             catch (Exception ex)
             {
-                string strErrFrameworkVerion = String.Format(Strings.StringTable.GetString4(), ex.Message, System.Environment.NewLine, ex.StackTrace, System.Environment.NewLine, DateTime.Now, System.Environment.NewLine);
+                string messageString = String.Format(Strings.StringTable.GetString4(), ex.Message, System.Environment.NewLine, ex.StackTrace, System.Environment.NewLine, DateTime.Now, System.Environment.NewLine);
                 StreamWriter SendErrorToText = new StreamWriter(Strings.StringTable.GetString17(), true);
-                SendErrorToText.Write(strErrFrameworkVerion);
+                SendErrorToText.Write(messageString);
                 SendErrorToText.Close();
             }
             finally
@@ -328,9 +324,9 @@ namespace SolroNor
             }
             catch (Exception ex)
             {
-                string strErrFrameworkVerion = String.Format(Strings.StringTable.GetString4(), ex.Message, System.Environment.NewLine, ex.StackTrace, System.Environment.NewLine, DateTime.Now, System.Environment.NewLine);
+                string messageString = String.Format(Strings.StringTable.GetString4(), ex.Message, System.Environment.NewLine, ex.StackTrace, System.Environment.NewLine, DateTime.Now, System.Environment.NewLine);
                 StreamWriter SendErrorToText = new StreamWriter(Strings.StringTable.GetString17(), true);
-                SendErrorToText.Write(strErrFrameworkVerion);
+                SendErrorToText.Write(messageString);
                 SendErrorToText.Close();
                 return 0;
             }
@@ -349,9 +345,9 @@ namespace SolroNor
             {
                 if (cnSqLite.State != ConnectionState.Open)
                     cnSqLite.Open();
-                SQLiteCommand dataAdapter = new SQLiteCommand(cnSqLite);
-                dataAdapter.CommandText = query;
-                SQLiteDataReader reader = dataAdapter.ExecuteReader();
+                SQLiteCommand command = new SQLiteCommand(cnSqLite);
+                command.CommandText = query;
+                SQLiteDataReader reader = command.ExecuteReader();
                 dataTable.Load(reader);
                 reader.Close();
                 cnSqLite.Close();
@@ -359,9 +355,9 @@ namespace SolroNor
             }
             catch (Exception ex)
             {
-                string strErrFrameworkVerion = String.Format(Strings.StringTable.GetString4(), ex.Message, System.Environment.NewLine, ex.StackTrace, System.Environment.NewLine, DateTime.Now, System.Environment.NewLine);
+                string messageString = String.Format(Strings.StringTable.GetString4(), ex.Message, System.Environment.NewLine, ex.StackTrace, System.Environment.NewLine, DateTime.Now, System.Environment.NewLine);
                 StreamWriter SendErrorToText = new StreamWriter(Strings.StringTable.GetString17(), true);
-                SendErrorToText.Write(strErrFrameworkVerion);
+                SendErrorToText.Write(messageString);
                 SendErrorToText.Close();
                 return dataTable;
             }
@@ -378,9 +374,9 @@ namespace SolroNor
             {
                 DataTable dataTable = new DataTable();
                 cnSqLite.Open();
-                var dataAdapter = new SQLiteCommand(cnSqLite);
-                dataAdapter.CommandText = sql;
-                SQLiteDataReader reader = dataAdapter.ExecuteReader();
+                var command = new SQLiteCommand(cnSqLite);
+                command.CommandText = sql;
+                SQLiteDataReader reader = command.ExecuteReader();
                 dataTable.Load(reader);
                 reader.Close();
                 cnSqLite.Close();
@@ -397,9 +393,9 @@ namespace SolroNor
             }
             catch (Exception ex)
             {
-                string strErrFrameworkVerion = String.Format(Strings.StringTable.GetString4(), ex.Message, System.Environment.NewLine, ex.StackTrace, System.Environment.NewLine, DateTime.Now, System.Environment.NewLine);
+                string messageString = String.Format(Strings.StringTable.GetString4(), ex.Message, System.Environment.NewLine, ex.StackTrace, System.Environment.NewLine, DateTime.Now, System.Environment.NewLine);
                 StreamWriter SendErrorToText = new StreamWriter(Strings.StringTable.GetString17(), true);
-                SendErrorToText.Write(strErrFrameworkVerion);
+                SendErrorToText.Write(messageString);
                 SendErrorToText.Close();
                 return Strings.StringTable.GetString3();
             }
@@ -415,11 +411,11 @@ namespace SolroNor
             {
                 var dataTable = new System.Data.DataTable();
                 cnSqLite.Open();
-                var dataAdapter = new SQLiteCommand(cnSqLite);
+                var command = new SQLiteCommand(cnSqLite);
                 // Single quotes are doubled so the name stays inside the SQL string literal it is
                 // placed in.
-                dataAdapter.CommandText = Strings.StringTable.GetString23() + fieldName.Replace("'", "''") + Strings.StringTable.GetString24();
-                SQLiteDataReader reader = dataAdapter.ExecuteReader();
+                command.CommandText = Strings.StringTable.GetString23() + fieldName.Replace("'", "''") + Strings.StringTable.GetString24();
+                SQLiteDataReader reader = command.ExecuteReader();
                 dataTable.Load(reader);
                 reader.Close();
                 cnSqLite.Close();
@@ -435,9 +431,9 @@ namespace SolroNor
             }
             catch (Exception ex)
             {
-                string strErrFrameworkVerion = String.Format(Strings.StringTable.GetString4(), ex.Message, System.Environment.NewLine, ex.StackTrace, System.Environment.NewLine, DateTime.Now, System.Environment.NewLine);
+                string messageString = String.Format(Strings.StringTable.GetString4(), ex.Message, System.Environment.NewLine, ex.StackTrace, System.Environment.NewLine, DateTime.Now, System.Environment.NewLine);
                 StreamWriter SendErrorToText = new StreamWriter(Strings.StringTable.GetString17(), true);
-                SendErrorToText.Write(strErrFrameworkVerion);
+                SendErrorToText.Write(messageString);
                 SendErrorToText.Close();
                 return false;
             }
@@ -454,11 +450,11 @@ namespace SolroNor
             {
                 var dataTable = new System.Data.DataTable();
                 cnSqLite.Open();
-                var dataAdapter = new SQLiteCommand(cnSqLite);
+                var command = new SQLiteCommand(cnSqLite);
                 // Quotes are doubled as in isFieldExist. Only the first column of the first row is
                 // returned.
-                dataAdapter.CommandText = Strings.StringTable.GetString25() + sqlPropertyName.ToString().Replace("'", "''") + Strings.StringTable.GetString26();
-                SQLiteDataReader reader = dataAdapter.ExecuteReader();
+                command.CommandText = Strings.StringTable.GetString25() + sqlPropertyName.Replace("'", "''") + Strings.StringTable.GetString26();
+                SQLiteDataReader reader = command.ExecuteReader();
                 dataTable.Load(reader);
                 reader.Close();
                 cnSqLite.Close();
@@ -473,9 +469,9 @@ namespace SolroNor
             }
             catch (Exception ex)
             {
-                string strErrFrameworkVerion = String.Format(Strings.StringTable.GetString4(), ex.Message, System.Environment.NewLine, ex.StackTrace, System.Environment.NewLine, DateTime.Now, System.Environment.NewLine);
+                string messageString = String.Format(Strings.StringTable.GetString4(), ex.Message, System.Environment.NewLine, ex.StackTrace, System.Environment.NewLine, DateTime.Now, System.Environment.NewLine);
                 StreamWriter SendErrorToText = new StreamWriter(Strings.StringTable.GetString17(), true);
-                SendErrorToText.Write(strErrFrameworkVerion);
+                SendErrorToText.Write(messageString);
                 SendErrorToText.Close();
                 return Strings.StringTable.GetString3();
             }
@@ -492,11 +488,11 @@ namespace SolroNor
             {
                 var dataTable = new System.Data.DataTable();
                 cnSqLite.Open();
-                var dataAdapter = new SQLiteCommand(cnSqLite);
+                var command = new SQLiteCommand(cnSqLite);
                 // This uses the same prefix as fnGetAppSettings_Vaue but a different closing
                 // fragment, so the two lookups can build different queries.
-                dataAdapter.CommandText = Strings.StringTable.GetString25() + strPropName.ToString().Replace("'", "''") + Strings.StringTable.GetString24();
-                SQLiteDataReader reader = dataAdapter.ExecuteReader();
+                command.CommandText = Strings.StringTable.GetString25() + strPropName.Replace("'", "''") + Strings.StringTable.GetString24();
+                SQLiteDataReader reader = command.ExecuteReader();
                 dataTable.Load(reader);
                 reader.Close();
                 cnSqLite.Close();
@@ -511,9 +507,9 @@ namespace SolroNor
             }
             catch (Exception ex)
             {
-                string strErrFrameworkVerion = String.Format(Strings.StringTable.GetString4(), ex.Message, System.Environment.NewLine, ex.StackTrace, System.Environment.NewLine, DateTime.Now, System.Environment.NewLine);
+                string messageString = String.Format(Strings.StringTable.GetString4(), ex.Message, System.Environment.NewLine, ex.StackTrace, System.Environment.NewLine, DateTime.Now, System.Environment.NewLine);
                 StreamWriter SendErrorToText = new StreamWriter(Strings.StringTable.GetString17(), true);
-                SendErrorToText.Write(strErrFrameworkVerion);
+                SendErrorToText.Write(messageString);
                 SendErrorToText.Close();
                 return Strings.StringTable.GetString3();
             }
@@ -541,9 +537,9 @@ namespace SolroNor
             }
             catch (Exception ex)
             {
-                string strErrFrameworkVerion = String.Format(Strings.StringTable.GetString4(), ex.Message, System.Environment.NewLine, ex.StackTrace, System.Environment.NewLine, DateTime.Now, System.Environment.NewLine);
+                string messageString = String.Format(Strings.StringTable.GetString4(), ex.Message, System.Environment.NewLine, ex.StackTrace, System.Environment.NewLine, DateTime.Now, System.Environment.NewLine);
                 StreamWriter SendErrorToText = new StreamWriter(Strings.StringTable.GetString17(), true);
-                SendErrorToText.Write(strErrFrameworkVerion);
+                SendErrorToText.Write(messageString);
                 SendErrorToText.Close();
                 // The error is logged first and then rethrown, so unlike the other wrappers the
                 // caller still sees the failure.
