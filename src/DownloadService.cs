@@ -122,7 +122,6 @@ namespace SolroNor
             ftpWebRequest.Proxy = null;
             ftpWebRequest.UseBinary = true;
             ftpWebRequest.Credentials = new NetworkCredential(ftpUserId, ftpPassword);
-            ftpWebRequest.UseBinary = true;
             ftpWebRequest.KeepAlive = false;
             ftpWebRequest.UsePassive = true;
             return ftpWebRequest;
@@ -179,7 +178,6 @@ namespace SolroNor
                             byte[] data = new byte[2048];
                             while (true)
                             {
-                                data = new byte[2048];
                                 size = s.Read(data, 0, data.Length);
                                 if (size > 0)
                                 {
@@ -198,13 +196,13 @@ namespace SolroNor
                 }
             }
 
-            string[] SourcePath = Directory.GetFiles(CopySourcePath);
-            foreach (string srcFile in SourcePath)
+            string[] sourceFiles = Directory.GetFiles(CopySourcePath);
+            foreach (string srcFile in sourceFiles)
             {
                 try
                 {
-                    string fileNames = Path.GetFileName(srcFile);
-                    string destination = Path.Combine(UnZipPath, fileNames);
+                    string fileName = Path.GetFileName(srcFile);
+                    string destination = Path.Combine(UnZipPath, fileName);
                     File.Copy(srcFile, destination, true);
                 }
                 catch (Exception e) { }
@@ -213,13 +211,13 @@ namespace SolroNor
 
             if (Directory.Exists(CopySourcePath + @"\Updater"))
             {
-                SourcePath = Directory.GetFiles(CopySourcePath + @"\Updater");
-                foreach (string srcFile in SourcePath)
+                sourceFiles = Directory.GetFiles(CopySourcePath + @"\Updater");
+                foreach (string srcFile in sourceFiles)
                 {
                     try
                     {
-                        string fileNames = Path.GetFileName(srcFile);
-                        string destination = Path.Combine(outputUpdaterPath, fileNames);
+                        string fileName = Path.GetFileName(srcFile);
+                        string destination = Path.Combine(outputUpdaterPath, fileName);
                         File.Copy(srcFile, destination, true);
                     }
                     catch (Exception e) { }
@@ -247,7 +245,7 @@ namespace SolroNor
                 FileInfo[] files = source.GetFiles();
                 foreach (FileInfo file in files)
                 {
-                    bool isdir = FullPermission(CommonAccess.SPEQTAGSTApp_Path);
+                    FullPermission(CommonAccess.SPEQTAGSTApp_Path);
                     if (!file.Name.ToLower().Equals("alive.exe"))
                     {
                         file.CopyTo(Path.Combine(destination.FullName, file.Name), true);
@@ -348,9 +346,9 @@ namespace SolroNor
         private bool FullPermission(string InDir)
         {
             DirectoryInfo di = new DirectoryInfo(InDir);
-            DirectorySecurity studentfolderfoldersec = di.GetAccessControl();
-            studentfolderfoldersec.AddAccessRule(new FileSystemAccessRule(WindowsIdentity.GetCurrent().User, FileSystemRights.FullControl, InheritanceFlags.ContainerInherit | InheritanceFlags.ObjectInherit, PropagationFlags.NoPropagateInherit, AccessControlType.Allow));
-            di.SetAccessControl(studentfolderfoldersec);
+            DirectorySecurity directorySecurity = di.GetAccessControl();
+            directorySecurity.AddAccessRule(new FileSystemAccessRule(WindowsIdentity.GetCurrent().User, FileSystemRights.FullControl, InheritanceFlags.ContainerInherit | InheritanceFlags.ObjectInherit, PropagationFlags.NoPropagateInherit, AccessControlType.Allow));
+            di.SetAccessControl(directorySecurity);
             return true;
         }
 
