@@ -24,7 +24,7 @@ namespace SolroNor
             string[] formats = new string[] { "yyyy-MM-dd HH:mm:ss", "yyyy-MM-dd" };
             try
             {
-                char separator = (date.Contains("-")) ? Convert.ToChar("-") : Convert.ToChar("/");
+                char separator = (date.Contains("-")) ? '-' : '/';
                 string[] dates = date.Split(separator);
                 string reorderedDate = dates[2].Substring(0, 4) + "-" + dates[1] + "-" + dates[0] + dates[2].Substring(4);
                 IFormatProvider culture = new CultureInfo("en-uk", true);
@@ -32,8 +32,7 @@ namespace SolroNor
             }
             catch (Exception exc)
             {
-                string message1;
-                message1 = string.Format("Message: {0}{1}StackTrace: {2}{3}Data: {4}{5}",
+                string message1 = string.Format("Message: {0}{1}StackTrace: {2}{3}Data: {4}{5}",
                 exc.Message, Environment.NewLine, exc.StackTrace, Environment.NewLine, DateTime.Now,
                 Environment.NewLine);
 
@@ -53,13 +52,9 @@ namespace SolroNor
 
         public static string GetDateInddMMyyyy(string date)
         {
-            DateTime datetime = new DateTime();
             // Parsing follows the current culture, so the same text can give different dates on
             // different machines.
-            datetime = Convert.ToDateTime(date);
-            int year = datetime.Year;
-            int month = datetime.Month;
-            int day = datetime.Day;
+            DateTime datetime = Convert.ToDateTime(date);
             // Day and month are zero-padded: day 5 and month 3 give "05/03/" and then the year.
             date = Convert.ToString(datetime.Day).Trim().PadLeft(2, '0') + '/' + Convert.ToString(datetime.Month).Trim().PadLeft(2, '0') + '/' + Convert.ToString(datetime.Year).Trim();
             return date;
@@ -71,7 +66,7 @@ namespace SolroNor
             {
                 // Only the literal text "null" is caught here; a null reference fails at Trim,
                 // which is logged and returns false.
-                if (Convert.ToString(date) == "null")
+                if (date == "null")
                 {
                     return false;
                 }
@@ -84,8 +79,7 @@ namespace SolroNor
             }
             catch (Exception exc)
             {
-                string message1;
-                message1 = string.Format("Message: {0}{1}StackTrace: {2}{3}Data: {4}{5}",
+                string message1 = string.Format("Message: {0}{1}StackTrace: {2}{3}Data: {4}{5}",
                 exc.Message, Environment.NewLine, exc.StackTrace, Environment.NewLine, DateTime.Now,
                 Environment.NewLine);
 
