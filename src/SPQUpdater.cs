@@ -153,8 +153,7 @@ namespace SolroNor
                 Application.DoEvents();
                 Application.DoEvents();
 
-                string query = StringTable.GetString63();
-                query = string.Concat(new object[] { query, StringTable.GetString64(), EscapeSql(CommonAccess.VersionDate), StringTable.GetString65(), System.DateTime.Now, StringTable.GetString65(), EscapeSql(CommonAccess.ExeVersion), StringTable.GetString66() });
+                string query = string.Concat(new object[] { StringTable.GetString63(), StringTable.GetString64(), EscapeSql(CommonAccess.VersionDate), StringTable.GetString65(), System.DateTime.Now, StringTable.GetString65(), EscapeSql(CommonAccess.ExeVersion), StringTable.GetString66() });
                 string query2 = StringTable.GetString47();
                 int _insertSTARUpdUpdateTableValue = DataAccessSQLite.InsertDataGetID(query, query2);
                 if (_insertSTARUpdUpdateTableValue > 0)
